@@ -28,9 +28,10 @@ namespace KEdRjeasBD.Tests
             start.UseShellExecute = false;
             start.RedirectStandardInput = true;
             start.RedirectStandardOutput = true;
-            process = Process.Start(start);
-            process.StandardOutput.ReadLine();
-            Task.Run(() => process.StandardOutput.ReadToEnd());
+            Process started = Process.Start(start);
+            started.StandardOutput.ReadLine();
+            Task.Run(() => started.StandardOutput.ReadToEnd());
+            process = started;
         }
 
         public void Stop()
