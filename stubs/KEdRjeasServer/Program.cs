@@ -34,17 +34,23 @@ namespace KEdRjeasServer
             return items == null ? Convert.ToString(value) : "{" + string.Join(",", items) + "}";
         }
 
+        // Prints the call line: the operation, the session's user and the arguments.
+        void Log(string operation, object[] args)
+        {
+            Console.WriteLine(operation + " " + user + " " + string.Join(" ", args.Select(Text)));
+        }
+
         // Prints the call line, then refuses the call when the session has no login.
         void Call(string operation, params object[] args)
         {
-            Console.WriteLine(operation + " " + user + " " + string.Join(" ", args.Select(Text)));
+            Log(operation, args);
             if (user == null)
                 throw new FaultException(operation + ": the session has no login");
         }
 
         public int ProgramLogin(object[] pDataIN, out object[] pDataOUT, out string pStError)
         {
-            Console.WriteLine("ProgramLogin " + user + " " + Text(pDataIN));
+            Log("ProgramLogin", new object[] { pDataIN });
             pDataOUT = null;
             if (string.IsNullOrEmpty(Convert.ToString(pDataIN[0])) || string.IsNullOrEmpty(Convert.ToString(pDataIN[1])))
             {
@@ -103,7 +109,7 @@ namespace KEdRjeasServer
 
         public int Generic(object[] pDataIN, out object[] pDataOUT)
         {
-            Call("Generic", pDataIN);
+            Call("Generic", (object)pDataIN);
             pDataOUT = pDataIN;
             return pDataIN.Length;
         }
@@ -127,18 +133,18 @@ namespace KEdRjeasServer
 
         public int GenerarRMT(object[] pDataIN)
         {
-            Call("GenerarRMT", pDataIN);
+            Call("GenerarRMT", (object)pDataIN);
             return pDataIN.Length;
         }
 
         public void AsignaEmpresa(object[] pDataIN)
         {
-            Call("AsignaEmpresa", pDataIN);
+            Call("AsignaEmpresa", (object)pDataIN);
         }
 
         public int EjecutarSQL(object[] pDataIN, out object[] pDataOUT, out string pStError)
         {
-            Call("EjecutarSQL", pDataIN);
+            Call("EjecutarSQL", (object)pDataIN);
             pDataOUT = pDataIN;
             pStError = "";
             return 0;
