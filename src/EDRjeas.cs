@@ -16,7 +16,8 @@ namespace KEdRjeasBD
         void Set_Appserver(string valueA, string valueB);
 
         /// <summary>
-        /// Login returns 1 on a rejected login. The error text comes back in p_txtError.
+        /// Login returns 1 on a rejected login or a lost server. The error text comes back in
+        /// p_txtError.
         /// </summary>
         int ProgramLogin(object p_data_in, out object p_data_out, out string p_txtError);
         int Generic(object pDataIN, out object pDataOUT);
@@ -64,8 +65,8 @@ namespace KEdRjeasBD
         {
             Set_Appserver(g_valueA, g_valueB);
             // A return of 1 is the only value treated as a failed login. A communication failure
-            // or timeout inside ProgramLogin returns 0, so it does not throw here, and the
-            // caller's retry still goes ahead on the new channel.
+            // or timeout inside ProgramLogin returns 1 too, so the caller's retry does not go
+            // ahead on a channel without a session.
             if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1)
             {
                 throw (new System.Runtime.InteropServices.COMException(g_Txterror));
@@ -77,8 +78,8 @@ namespace KEdRjeasBD
         {
             g_valueA = valueA;
             g_valueB = valueB;
-            // Each call replaces the channel and starts a new session. Dispose only closes the
-            // channel held at that moment.
+            // Each call closes the channel held so far and starts a new session on a new one.
+            Dispose();
             com = new ServiceWrapper<ServiceReference.IKEdRjeasWCF>(valueA, valueB).Channel;
         }
 
@@ -404,18 +405,18 @@ namespace KEdRjeasBD
             }
             catch (CommunicationException e)
             {
-                // On communication failures and timeouts the method reports through its return
-                // value and error text instead of throwing. The out value becomes a boxed 0, not
-                // an array, so callers must check the return code before reading it.
+                // On communication failures and timeouts the method reports a failed login through
+                // its return value and error text instead of throwing. The out value becomes a
+                // boxed 0, not an array, so callers must check the return code before reading it.
                 p_data_out = 0;
                 p_txtError = e.Message;
-                return 0;
+                return 1;
             }
             catch (TimeoutException e)
             {
                 p_data_out = 0;
                 p_txtError = e.Message;
-                return 0;
+                return 1;
             }
             catch (Exception e)
             {

@@ -55,7 +55,7 @@ namespace KEdRjeasBD.Tests
                 string error;
                 Assert.Equal(1, client.ProgramLogin(new object[] { "ana", "" }, out dataOut, out error));
                 standIn.Stop();
-                Assert.Equal(0, client.ProgramLogin(new object[] { "ana", "secreto" }, out dataOut, out error));
+                Assert.Equal(1, client.ProgramLogin(new object[] { "ana", "secreto" }, out dataOut, out error));
                 Assert.Equal(0, dataOut);
                 Assert.NotEmpty(error);
             }
