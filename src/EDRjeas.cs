@@ -13,7 +13,7 @@ namespace KEdRjeasBD
     public interface IKEdRjeas
     {
         // servidor de aplicaciones tradicional SimpleObjectBroker
-        void Set_Appserver(string valueA, string valueB);
+        void Set_Appserver(string host, string port);
 
         /// <summary>
         /// Login returns 1 on a rejected login or a lost server. The error text comes back in
@@ -42,8 +42,8 @@ namespace KEdRjeasBD
         object g_data_in;
         object g_data_out;
         string g_Txterror;
-        string g_valueA;
-        string g_valueB;
+        string g_host;
+        string g_port;
         /// <summary>
         /// This is the text COM callers see when a lost connection or timeout is not retried. It
         /// asks the user to log in again.
@@ -63,7 +63,7 @@ namespace KEdRjeasBD
         /// </summary>
         private void InicializaServer()
         {
-            Set_Appserver(g_valueA, g_valueB);
+            Set_Appserver(g_host, g_port);
             // A return of 1 is the only value treated as a failed login. A communication failure
             // or timeout inside ProgramLogin returns 1 too, so the caller's retry does not go
             // ahead on a channel without a session.
@@ -74,13 +74,13 @@ namespace KEdRjeasBD
         }
 
 
-        public void Set_Appserver(string valueA, string valueB)
+        public void Set_Appserver(string host, string port)
         {
-            g_valueA = valueA;
-            g_valueB = valueB;
+            g_host = host;
+            g_port = port;
             // Each call closes the channel held so far and starts a new session on a new one.
             Dispose();
-            com = new ServiceWrapper<ServiceReference.IKEdRjeasWCF>(valueA, valueB).Channel;
+            com = new ServiceWrapper<ServiceReference.IKEdRjeasWCF>(host, port).Channel;
         }
 
 

@@ -2,18 +2,18 @@ namespace KactusDiscovery
 {
     using System.ServiceModel;
 
-    // Opens a channel of contract T to the application server valueA (host name or address) at
-    // port valueB, as in a SimpleObjectBroker server entry.
+    // Opens a channel of contract T to the application server at host (a name or address) and
+    // port, as in a SimpleObjectBroker server entry.
     public class ServiceWrapper<T>
     {
         public T Channel { get; private set; }
 
-        public ServiceWrapper(string valueA, string valueB)
+        public ServiceWrapper(string host, string port)
         {
             // The contract requires a session, so the binding is net.tcp.
             ChannelFactory<T> factory = new ChannelFactory<T>(
                 new NetTcpBinding(SecurityMode.None),
-                "net.tcp://" + valueA + ":" + valueB + "/" + typeof(T).Name);
+                "net.tcp://" + host + ":" + port + "/" + typeof(T).Name);
             Channel = factory.CreateChannel();
         }
     }
