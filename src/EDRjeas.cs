@@ -390,10 +390,9 @@ namespace KEdRjeasBD
             try
             {
                 g_data_in = p_data_in;
-                object[] p_datain = (Object[])p_data_in;
                 object[] pDataOUT;
                 int ProgramLogin = com.ProgramLogin(
-                    p_datain,
+                    (Object[])p_data_in,
                     out pDataOUT,
                     out p_txtError);
                 p_data_out = pDataOUT;
@@ -533,10 +532,9 @@ namespace KEdRjeasBD
             {
                 // The cast is inside the try block, so a wrong input type reaches the caller
                 // through the general catch, prefixed with the exception type name.
-                Object[] pArrPrograma1 = (Object[])pArrPrograma;
                 object[] pDataOUT1;
                 com.BuscarPathProgramaArreglo(
-                    pArrPrograma1,
+                    (Object[])pArrPrograma,
                     pStParams,
                     pStTipUsua,
                     pStCodUsua,
@@ -567,9 +565,7 @@ namespace KEdRjeasBD
 
             try
             {
-                Object[] pDataIN1 = (Object[])pDataIN;
-                int GenerarRMT = com.GenerarRMT(pDataIN1);
-                return GenerarRMT;
+                return com.GenerarRMT((Object[])pDataIN);
             }
             catch (System.ServiceModel.FaultException e)
             {
@@ -593,8 +589,7 @@ namespace KEdRjeasBD
         {
             try
             {
-                Object[] pDataIN1 = (Object[])pDataIN;
-                com.AsignaEmpresa(pDataIN1);
+                com.AsignaEmpresa((Object[])pDataIN);
 
             }
             catch (System.ServiceModel.FaultException e)
@@ -619,9 +614,8 @@ namespace KEdRjeasBD
         {
             try
             {
-                Object[] pDataIN1 = (Object[])pDataIN;
                 object[] pDataOUT1;
-                int EjecutarSQL = com.EjecutarSQL(pDataIN1, out pDataOUT1, out pStError);
+                int EjecutarSQL = com.EjecutarSQL((Object[])pDataIN, out pDataOUT1, out pStError);
                 pDataOUT = pDataOUT1;
                 return EjecutarSQL;
             }
@@ -634,12 +628,8 @@ namespace KEdRjeasBD
             {
 
                 InicializaServer();
-                // The input is cast again because the locals from the try block are out of scope
-                // in this catch.
-                Object[] pDataIN1 = (Object[])pDataIN;
                 object[] pDataOUT1;
-                int EjecutarSQL;
-                EjecutarSQL = com.EjecutarSQL(pDataIN1, out pDataOUT1, out pStError);
+                int EjecutarSQL = com.EjecutarSQL((Object[])pDataIN, out pDataOUT1, out pStError);
                 pDataOUT = pDataOUT1;
                 return EjecutarSQL;
             }
@@ -648,10 +638,8 @@ namespace KEdRjeasBD
                 // Timeouts also reconnect and retry here, as in AS_GetRecords and AS_ApplyUpdates.
                 // A second failure is not caught.
                 InicializaServer();
-                Object[] pDataIN1 = (Object[])pDataIN;
                 object[] pDataOUT1;
-                int EjecutarSQL;
-                EjecutarSQL = com.EjecutarSQL(pDataIN1, out pDataOUT1, out pStError);
+                int EjecutarSQL = com.EjecutarSQL((Object[])pDataIN, out pDataOUT1, out pStError);
                 pDataOUT = pDataOUT1;
                 return EjecutarSQL;
             }
